@@ -1,0 +1,10 @@
+using System.Windows.Forms;
+
+
+namespace Dratalin.HMI
+{
+	/// <summary>
+	/// Various GUI definitions
+	/// </summary>
+	public enum Shape {Circular, Rectangular};
+}
