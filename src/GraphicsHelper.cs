@@ -79,6 +79,28 @@ namespace Dratalin.HMI
         }
 
         /// <summary>
+        /// Draws the labels of one chart value centred on (x, y), one a line: dataLabel unless it
+        /// is null, the value when showValue, its whole percentage of total when showPercent.
+        /// </summary>
+        public static void DrawChartLabel(Graphics g, Font font, SolidBrush brush, float x, float y, string dataLabel, double value, double total, bool showValue, bool showPercent)
+        {
+            string label = dataLabel;
+            if (showValue)
+            {
+                label = (string.IsNullOrEmpty(label) ? "" : label + "\n") + value.ToString();
+            }
+            if (showPercent)
+            {
+                label = (string.IsNullOrEmpty(label) ? "" : label + "\n") + string.Format("{0:f0}%", 100 * value / total);
+            }
+            if (label != null)
+            {
+                SizeF size = GetLabelSize(g, label, font);
+                DrawString(g, label, font, brush, x - size.Width / 2, y - size.Height / 2);
+            }
+        }
+
+        /// <summary>
         /// The Unscaled variants ignore the font ratio.
         /// </summary>
         public static void DrawUnscaledString(Graphics g, string str, Font font, System.Drawing.SolidBrush brush, float x, float y)

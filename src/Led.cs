@@ -178,7 +178,7 @@ namespace Dratalin.HMI{
 				}
 
 				Pen pen = new Pen(m_BorderColor);
-				if (m_Shape == Shape.Round)
+				if (m_Shape == Shape.Circular)
 				{
 					g.DrawEllipse(pen, rectangle3);
 					pen.Dispose();

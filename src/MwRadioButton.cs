@@ -332,7 +332,7 @@ namespace Dratalin.HMI
 
         #region Methods
 
-        public void Check(System.EventArgs e)
+        public void Check(object e)
         {
             try
             {

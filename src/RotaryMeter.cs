@@ -73,6 +73,7 @@ namespace Dratalin.HMI
 
             m_caption.ControlRef = this;
             m_displayValue.ControlRef = this;
+            m_scale.ControlRef = this;
         }
 
         /// <summary> 
