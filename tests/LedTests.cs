@@ -7,19 +7,74 @@ namespace Dratalin.HMI.Tests
 	public class LedTests
 	{
 		[Fact]
-		public void Probe()
+		public void ValueShowsOnOrOffColourAtTheCentreInBothShapes()
 		{
-			Form form = new Form();
 			Led led = new Led();
-			led.Size = new Size(60, 60);
-			form.Controls.Add(led);
-			form.Show();
+			led.Bounds = new Rectangle(0, 0, 60, 60);
+			using (Form form = Painting.Show(led))
+			{
+				led.OnColor = Color.Lime;
+				led.OffColor = Color.Navy;
+				foreach (Shape shape in new Shape[] {Shape.Circular, Shape.Rectangular})
+				{
+					led.Shape = shape;
+					led.Value = true;
+					Assert.Equal(Color.Lime.ToArgb(), Painting.Draw(led).GetPixel(30, 30).ToArgb());
+					led.Value = false;
+					Assert.Equal(Color.Navy.ToArgb(), Painting.Draw(led).GetPixel(30, 30).ToArgb());
+				}
+			}
+		}
+
+		[Fact]
+		public void RoundLampLeavesItsCornersToTheBackground()
+		{
+			Led led = new Led();
+			led.Bounds = new Rectangle(0, 0, 60, 60);
+			led.BackColor = Color.White;
 			led.OnColor = Color.Lime;
 			led.Value = true;
-			Bitmap bmp = new Bitmap(60, 60);
-			led.DrawToBitmap(bmp, new Rectangle(0, 0, 60, 60));
-			Assert.Equal(Color.Lime.ToArgb(), bmp.GetPixel(30, 30).ToArgb());
-			form.Close();
+			using (Form form = Painting.Show(led))
+			{
+				led.Shape = Shape.Rectangular;
+				Assert.Equal(Color.Lime.ToArgb(), Painting.Draw(led).GetPixel(10, 10).ToArgb());
+				led.Shape = Shape.Circular;
+				Assert.Equal(Color.White.ToArgb(), Painting.Draw(led).GetPixel(10, 10).ToArgb());
+			}
+		}
+
+		[Fact]
+		public void CaptionShowsAboveTheLamp()
+		{
+			Led led = new Led();
+			led.Bounds = new Rectangle(0, 0, 60, 80);
+			led.BackColor = Color.White;
+			led.CaptionColor = Color.Blue;
+			led.CaptionText = "Pump";
+			using (Form form = Painting.Show(led))
+			{
+				Rectangle top = new Rectangle(2, 2, 56, 14);
+				Assert.Equal(0, Painting.Count(Painting.Draw(led), Color.Blue, top));
+				led.CaptionVisible = true;
+				Assert.True(Painting.Count(Painting.Draw(led), Color.Blue, top) > 0);
+			}
+		}
+
+		[Fact]
+		public void OnTextShowsOnTheLitLampWhenVisible()
+		{
+			Led led = new Led();
+			led.Bounds = new Rectangle(0, 0, 80, 80);
+			led.Shape = Shape.Rectangular;
+			led.OnColor = Color.Lime;
+			led.Value = true;
+			using (Form form = Painting.Show(led))
+			{
+				Rectangle lamp = new Rectangle(20, 20, 40, 40);
+				Assert.Equal(40 * 40, Painting.Count(Painting.Draw(led), Color.Lime, lamp));
+				led.OnText.Visible = true;
+				Assert.True(Painting.Count(Painting.Draw(led), Color.Lime, lamp) < 40 * 40 - 20);
+			}
 		}
 	}
 }
