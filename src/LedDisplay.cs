@@ -771,6 +771,7 @@ namespace Dratalin.HMI{
 				for (int i = 0; i < diff; i++)
 				{
 					m_Segments[i].Value = " ";
+					m_Segments[i].DecimalPoint = false;
 				}
 			}
 			//then fill with values

@@ -1,0 +1,208 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Windows.Forms;
+using Xunit;
+
+namespace Dratalin.HMI.Tests
+{
+	public class RotaryMeterTests
+	{
+		// Meters 120x226 (Horizontal) and 226x80 (Vertical) give a scale 200 px long from 13 to
+		// 212, with its middle, where the pointer is, at 113 and major ticks 40 px apart.
+		// Orientation.Horizontal draws the vertically scrolling scale, so there "along" means rows.
+
+		/// <summary>
+		/// Positions along the scale where the line 6 px in from its edge has the colour: black
+		/// for major ticks, red for the pointer (minor ticks are too short to reach it).
+		/// </summary>
+		static List<int> Marks(Bitmap b, bool rows, Color color)
+		{
+			List<int> marks = new List<int>();
+			for (int a = 13; a <= 212; a++)
+			{
+				Color p = rows ? b.GetPixel(25, a) : b.GetPixel(a, 19);
+				if (p.ToArgb() == color.ToArgb())
+				{
+					marks.Add(a);
+				}
+			}
+			return marks;
+		}
+
+		/// <summary>
+		/// The whole tick labels (drawn in blue) as {centre along the scale, width in pixels}; a
+		/// label cut by either end of the scale is left out.
+		/// </summary>
+		static List<int[]> Labels(Bitmap b, bool rows)
+		{
+			List<int[]> labels = new List<int[]>();
+			int start = -1, last = -1, left = int.MaxValue, right = -1;
+			for (int a = 13; a <= 212; a++)
+			{
+				for (int c = 0; c < (rows ? b.Width : b.Height); c++)
+				{
+					Color p = rows ? b.GetPixel(c, a) : b.GetPixel(a, c);
+					if (p.B - p.R > 60)
+					{
+						if (start < 0)
+						{
+							start = a;
+						}
+						last = a;
+						left = Math.Min(left, rows ? c : a);
+						right = Math.Max(right, rows ? c : a);
+					}
+				}
+				// A label ends after a gap wider than the one between its digits.
+				if (start >= 0 && a - last > 4)
+				{
+					if (start > 13)
+					{
+						labels.Add(new int[] {(start + last) / 2, right - left + 1});
+					}
+					start = -1;
+					left = int.MaxValue;
+					right = -1;
+				}
+			}
+			return labels;
+		}
+
+		/// <summary>
+		/// What the control shows on the screen.
+		/// </summary>
+		static Bitmap Screen(Control control)
+		{
+			Bitmap bitmap = new Bitmap(control.Width, control.Height);
+			using (Graphics g = Graphics.FromImage(bitmap))
+			{
+				g.CopyFromScreen(control.PointToScreen(Point.Empty), Point.Empty, control.Size);
+			}
+			return bitmap;
+		}
+
+		/// <summary>
+		/// Counts the pixels inside rect that differ between the two bitmaps.
+		/// </summary>
+		static int Differences(Bitmap one, Bitmap other, Rectangle rect)
+		{
+			int count = 0;
+			for (int x = rect.Left; x < rect.Right; x++)
+			{
+				for (int y = rect.Top; y < rect.Bottom; y++)
+				{
+					if (one.GetPixel(x, y).ToArgb() != other.GetPixel(x, y).ToArgb())
+					{
+						count++;
+					}
+				}
+			}
+			return count;
+		}
+
+		[Fact]
+		public void ValueSitsAtThePointerAmongItsLabelsInBothOrientations()
+		{
+			foreach (Orientation orientation in new Orientation[] {Orientation.Horizontal, Orientation.Vertical})
+			{
+				bool rows = orientation == Orientation.Horizontal;
+				// Smaller values lie down the scale for rows and to the left otherwise.
+				int down = rows ? 1 : -1;
+				RotaryMeter meter = new RotaryMeter();
+				meter.Orientation = orientation;
+				meter.Bounds = rows ? new Rectangle(0, 0, 120, 226) : new Rectangle(0, 0, 226, 80);
+				meter.RotaryScale.TickLabelColor = Color.Blue;
+				using (Form form = Painting.Show(meter))
+				{
+					meter.Value = 23;
+					Bitmap b = Painting.Draw(meter);
+					List<int> pointer = Marks(b, rows, Color.Red);
+					Assert.InRange(pointer.Count, 2, 3);
+					Assert.InRange(pointer[0], 112, 113);
+					// The 20 tick is 0.3 of a step below the pointer and the 30 tick 0.7 above it.
+					List<int> ticks = Marks(b, rows, Color.Black);
+					Assert.Contains(113 + 12 * down, ticks);
+					Assert.Contains(113 - 28 * down, ticks);
+					// The 0 label, the only one-digit label, sits two steps below the 20 tick.
+					int[] narrowest = null;
+					int widest = 0;
+					foreach (int[] label in Labels(b, rows))
+					{
+						if (narrowest == null || label[1] < narrowest[1])
+						{
+							narrowest = label;
+						}
+						widest = Math.Max(widest, label[1]);
+					}
+					Assert.True(narrowest[1] * 3 < widest * 2);
+					Assert.InRange(narrowest[0], 113 + 92 * down - 3, 113 + 92 * down + 3);
+				}
+			}
+		}
+
+		[Fact]
+		public void EvenTickCountAlsoPutsTheValueAtThePointer()
+		{
+			RotaryMeter meter = new RotaryMeter();
+			meter.Bounds = new Rectangle(0, 0, 120, 226);
+			meter.RotaryScale.MajorTickCount = 4;
+			using (Form form = Painting.Show(meter))
+			{
+				meter.Value = 23;
+				// Steps of 50 px: the 20 tick is 15 px below the pointer.
+				Assert.Contains(113 + 15, Marks(Painting.Draw(meter), true, Color.Black));
+			}
+		}
+
+		[Fact]
+		public void CaptionAndReadoutShowWhenVisible()
+		{
+			RotaryMeter meter = new RotaryMeter();
+			meter.Bounds = new Rectangle(0, 0, 156, 68);
+			meter.Caption.Text = "Flow";
+			meter.Value = 23;
+			using (Form form = Painting.Show(meter))
+			{
+				Rectangle top = new Rectangle(2, 2, 152, 10);
+				Rectangle bottom = new Rectangle(2, 58, 152, 8);
+				Bitmap b = Painting.Draw(meter);
+				Assert.Equal(152 * 10, Painting.Count(b, meter.BackColor, top));
+				Assert.Equal(152 * 8, Painting.Count(b, meter.BackColor, bottom));
+				meter.Caption.Visible = true;
+				meter.DisplayValue.Visible = true;
+				b = Painting.Draw(meter);
+				Assert.True(Painting.Count(b, meter.BackColor, top) < 152 * 10 - 20);
+				int readout = Painting.Count(b, meter.BackColor, bottom);
+				Assert.True(readout < 152 * 8 - 20);
+				// "23.0" has more ink than "23".
+				meter.DisplayValue.Precision = 0;
+				Assert.True(Painting.Count(Painting.Draw(meter), meter.BackColor, bottom) > readout + 5);
+			}
+		}
+
+		[Fact]
+		public void ChangesShowOnScreenWithoutRefresh()
+		{
+			RotaryMeter meter = new RotaryMeter();
+			meter.Bounds = new Rectangle(0, 0, 120, 160);
+			meter.Caption.Visible = true;
+			using (Form form = Painting.Show(meter))
+			{
+				Rectangle top = new Rectangle(2, 2, 116, 10);
+				Rectangle scale = new Rectangle(20, 40, 80, 100);
+				Bitmap before = Screen(meter);
+				meter.RotaryScale.MajorTickIncrement = 20;
+				Bitmap increment = Screen(meter);
+				Assert.True(Differences(before, increment, scale) > 20);
+				meter.Caption.Text = "Flow";
+				Bitmap caption = Screen(meter);
+				Assert.True(Differences(increment, caption, top) > 20);
+				// A new Value only invalidates; it shows once the form handles its paint.
+				meter.Value = 23;
+				Application.DoEvents();
+				Assert.True(Differences(caption, Screen(meter), scale) > 20);
+			}
+		}
+	}
+}
