@@ -79,6 +79,22 @@ namespace Dratalin.HMI
         }
 
         /// <summary>
+        /// The sum of a chart's values, 0 when there are none.
+        /// </summary>
+        public static double GetTotal(double[] values)
+        {
+            double total = 0;
+            if (values != null)
+            {
+                foreach (double value in values)
+                {
+                    total += value;
+                }
+            }
+            return total;
+        }
+
+        /// <summary>
         /// Draws the labels of one chart value centred on (x, y), one a line: dataLabel unless it
         /// is null, the value when showValue, its whole percentage of total when showPercent.
         /// </summary>

@@ -10,15 +10,7 @@ namespace Dratalin.HMI
         /// </summary>
         protected void DrawChart(Graphics g, Rectangle rect)
         {
-            if (m_values == null || m_values.Length == 0)
-            {
-                return;
-            }
-            double total = 0;
-            foreach (double value in m_values)
-            {
-                total += value;
-            }
+            double total = GraphicsHelper.GetTotal(m_values);
             if (total == 0)
             {
                 return;

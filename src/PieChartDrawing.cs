@@ -13,15 +13,7 @@ namespace Dratalin.HMI
 		protected void DrawChart(Graphics g, Rectangle rect)
 		{
 			m_PieCenter = Point.Empty;
-			if (m_values == null || m_values.Length == 0)
-			{
-				return;
-			}
-			double total = 0;
-			foreach (double value in m_values)
-			{
-				total += value;
-			}
+			double total = GraphicsHelper.GetTotal(m_values);
 			if (total == 0)
 			{
 				return;

@@ -343,7 +343,8 @@ namespace Dratalin.HMI
 
 				//draw label
 				labelRectangle.Y  = (int) (yy - label_height / 2);
-				GraphicsHelper.DrawStringCenter(g, labelBrush, labelRectangle, labels[i], m_tickLabelFont);
+				if (m_tickLabelsVisible)
+					GraphicsHelper.DrawStringCenter(g, labelBrush, labelRectangle, labels[i], m_tickLabelFont);
 			}
 
 			majorTickPen.Dispose();
@@ -433,7 +434,8 @@ namespace Dratalin.HMI
 
 				//draw label
 				labelRectangle.X  = (int) (xx - label_width / 2);
-				GraphicsHelper.DrawStringCenter(g, labelBrush, labelRectangle, labels[i], m_tickLabelFont);
+				if (m_tickLabelsVisible)
+					GraphicsHelper.DrawStringCenter(g, labelBrush, labelRectangle, labels[i], m_tickLabelFont);
 			}
 
 			majorTickPen.Dispose();

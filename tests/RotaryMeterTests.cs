@@ -137,6 +137,8 @@ namespace Dratalin.HMI.Tests
 					}
 					Assert.True(narrowest[1] * 3 < widest * 2);
 					Assert.InRange(narrowest[0], 113 + 92 * down - 3, 113 + 92 * down + 3);
+					meter.RotaryScale.TickLabelsVisible = false;
+					Assert.Empty(Labels(Painting.Draw(meter), rows));
 				}
 			}
 		}
