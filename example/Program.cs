@@ -51,7 +51,6 @@ namespace Dratalin.HMI.Example
 
 			RotaryMeter rotaryMeter = new RotaryMeter();
 			rotaryMeter.Bounds = new Rectangle(10, 170, 160, 80);
-			rotaryMeter.Orientation = Dratalin.HMI.Orientation.Vertical;
 			rotaryMeter.DisplayValue.Visible = true;
 			rotaryMeter.Value = 23;
 

@@ -543,7 +543,7 @@ namespace Dratalin.HMI
             rectangle.Inflate(-5, -5);
             bool vertical = false;
 
-            if(m_orientation != Orientation.Vertical)
+            if(m_orientation == Orientation.Vertical)
                 vertical = true;
             m_scale.Draw(g, rectangle, vertical, m_value, m_borderColor, m_borderShadowColor, m_pointer);
         }

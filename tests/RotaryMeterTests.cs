@@ -8,9 +8,17 @@ namespace Dratalin.HMI.Tests
 {
 	public class RotaryMeterTests
 	{
-		// Meters 120x226 (Horizontal) and 226x80 (Vertical) give a scale 200 px long from 13 to
-		// 212, with its middle, where the pointer is, at 113 and major ticks 40 px apart.
-		// Orientation.Horizontal draws the vertically scrolling scale, so there "along" means rows.
+		// Meters 120x226 (Vertical) and 238x80 (Horizontal) give a scale 200 px long from 13 to
+		// 212 down the rows, or from 19 to 218 across the columns, with its middle, where the
+		// pointer is, 100 px from its start and major ticks 40 px apart.
+
+		/// <summary>
+		/// Where the scale starts: rows for a vertical scale, columns otherwise.
+		/// </summary>
+		static int First(bool rows)
+		{
+			return rows ? 13 : 19;
+		}
 
 		/// <summary>
 		/// Positions along the scale where the line 6 px in from its edge has the colour: black
@@ -19,9 +27,9 @@ namespace Dratalin.HMI.Tests
 		static List<int> Marks(Bitmap b, bool rows, Color color)
 		{
 			List<int> marks = new List<int>();
-			for (int a = 13; a <= 212; a++)
+			for (int a = First(rows); a < First(rows) + 200; a++)
 			{
-				Color p = rows ? b.GetPixel(25, a) : b.GetPixel(a, 19);
+				Color p = rows ? b.GetPixel(19, a) : b.GetPixel(a, 19);
 				if (p.ToArgb() == color.ToArgb())
 				{
 					marks.Add(a);
@@ -38,7 +46,7 @@ namespace Dratalin.HMI.Tests
 		{
 			List<int[]> labels = new List<int[]>();
 			int start = -1, last = -1, left = int.MaxValue, right = -1;
-			for (int a = 13; a <= 212; a++)
+			for (int a = First(rows); a < First(rows) + 200; a++)
 			{
 				for (int c = 0; c < (rows ? b.Width : b.Height); c++)
 				{
@@ -57,7 +65,7 @@ namespace Dratalin.HMI.Tests
 				// A label ends after a gap wider than the one between its digits.
 				if (start >= 0 && a - last > 4)
 				{
-					if (start > 13)
+					if (start > First(rows))
 					{
 						labels.Add(new int[] {(start + last) / 2, right - left + 1});
 					}
@@ -106,12 +114,13 @@ namespace Dratalin.HMI.Tests
 		{
 			foreach (Orientation orientation in new Orientation[] {Orientation.Horizontal, Orientation.Vertical})
 			{
-				bool rows = orientation == Orientation.Horizontal;
+				bool rows = orientation == Orientation.Vertical;
+				int middle = First(rows) + 100;
 				// Smaller values lie down the scale for rows and to the left otherwise.
 				int down = rows ? 1 : -1;
 				RotaryMeter meter = new RotaryMeter();
 				meter.Orientation = orientation;
-				meter.Bounds = rows ? new Rectangle(0, 0, 120, 226) : new Rectangle(0, 0, 226, 80);
+				meter.Bounds = rows ? new Rectangle(0, 0, 120, 226) : new Rectangle(0, 0, 238, 80);
 				meter.RotaryScale.TickLabelColor = Color.Blue;
 				using (Form form = Painting.Show(meter))
 				{
@@ -119,11 +128,11 @@ namespace Dratalin.HMI.Tests
 					Bitmap b = Painting.Draw(meter);
 					List<int> pointer = Marks(b, rows, Color.Red);
 					Assert.InRange(pointer.Count, 2, 3);
-					Assert.InRange(pointer[0], 112, 113);
+					Assert.InRange(pointer[0], middle - 1, middle);
 					// The 20 tick is 0.3 of a step below the pointer and the 30 tick 0.7 above it.
 					List<int> ticks = Marks(b, rows, Color.Black);
-					Assert.Contains(113 + 12 * down, ticks);
-					Assert.Contains(113 - 28 * down, ticks);
+					Assert.Contains(middle + 12 * down, ticks);
+					Assert.Contains(middle - 28 * down, ticks);
 					// The 0 label, the only one-digit label, sits two steps below the 20 tick.
 					int[] narrowest = null;
 					int widest = 0;
@@ -136,7 +145,7 @@ namespace Dratalin.HMI.Tests
 						widest = Math.Max(widest, label[1]);
 					}
 					Assert.True(narrowest[1] * 3 < widest * 2);
-					Assert.InRange(narrowest[0], 113 + 92 * down - 3, 113 + 92 * down + 3);
+					Assert.InRange(narrowest[0], middle + 92 * down - 3, middle + 92 * down + 3);
 					meter.RotaryScale.TickLabelsVisible = false;
 					Assert.Empty(Labels(Painting.Draw(meter), rows));
 				}
@@ -147,6 +156,7 @@ namespace Dratalin.HMI.Tests
 		public void EvenTickCountAlsoPutsTheValueAtThePointer()
 		{
 			RotaryMeter meter = new RotaryMeter();
+			meter.Orientation = Orientation.Vertical;
 			meter.Bounds = new Rectangle(0, 0, 120, 226);
 			meter.RotaryScale.MajorTickCount = 4;
 			using (Form form = Painting.Show(meter))
