@@ -96,7 +96,7 @@ namespace Dratalin.HMI
 
         /// <summary>
         /// Draws the labels of one chart value centred on (x, y), one a line: dataLabel unless it
-        /// is null, the value when showValue, its whole percentage of total when showPercent.
+        /// is null or empty, the value when showValue, its whole percentage of total when showPercent.
         /// </summary>
         public static void DrawChartLabel(Graphics g, Font font, SolidBrush brush, float x, float y, string dataLabel, double value, double total, bool showValue, bool showPercent)
         {
