@@ -25,8 +25,12 @@ namespace Dratalin.HMI.Example
 			led.Value = true;
 
 			LedDisplay ledDisplay = new LedDisplay();
-			ledDisplay.Bounds = new Rectangle(90, 10, 160, 60);
+			ledDisplay.Bounds = new Rectangle(90, 10, 160, 90);
 			ledDisplay.Value = 12.34;
+			ledDisplay.CaptionVisible = true;
+			ledDisplay.UnitsVisible = true;
+			ledDisplay.CaptionText = "VOLTS";
+			ledDisplay.UnitsText = "mV";
 
 			MwRadioButton radioButton = new MwRadioButton();
 			radioButton.Bounds = new Rectangle(270, 10, 120, 20);
@@ -52,7 +56,7 @@ namespace Dratalin.HMI.Example
 			RotaryMeter rotaryMeter = new RotaryMeter();
 			rotaryMeter.Bounds = new Rectangle(10, 170, 160, 80);
 			rotaryMeter.DisplayValue.Visible = true;
-			rotaryMeter.Value = 23;
+			rotaryMeter.Value = -29;
 
 			Tank tank = new Tank();
 			tank.Bounds = new Rectangle(200, 170, 80, 200);

@@ -552,6 +552,7 @@ namespace Dratalin.HMI{
 			set 
 			{
 				m_caption.Text = value;
+				SizeSegments(base.ClientRectangle);
 				m_repaint = true;
 				Refresh();
 			}
@@ -625,6 +626,7 @@ namespace Dratalin.HMI{
 			set 
 			{
 				m_units.Text = value;
+				SizeSegments(base.ClientRectangle);
 				m_repaint = true;
 				Refresh();
 			}

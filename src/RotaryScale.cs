@@ -1,3 +1,4 @@
+using System;
 using System.Drawing;
 using System.Windows.Forms;
 
@@ -264,9 +265,9 @@ namespace Dratalin.HMI
 		{
 			double y_offset = 0.0; //amount to shift chart
 			double major_step = (double) rectangle.Height / m_majorTickCount;
-			// The cast truncates toward zero, so negative values round up. For -23 with increment
-			// 10, round is -2 and off_by is -3.
-			int round = (int)(value / m_majorTickIncrement);
+			// Rounds down, so off_by lies between 0 and the increment for negative values too. For
+			// -23 with increment 10, round is -3 and off_by is 7.
+			int round = (int)Math.Floor(value / m_majorTickIncrement);
 			double off_by = value - (round * m_majorTickIncrement);
 			// Converts the remainder into pixels. With height 100, count 5, increment 10 and value
 			// 23: major_step = 20, round = 2, off_by = 3, y_offset = 6.
@@ -363,7 +364,7 @@ namespace Dratalin.HMI
 		{
 			double x_offset = 0.0; //amount to shift chart
 			double major_step = (double) rectangle.Width / m_majorTickCount;
-			int round = (int)(value / m_majorTickIncrement);
+			int round = (int)Math.Floor(value / m_majorTickIncrement);
 			double off_by = value - (round * m_majorTickIncrement);
 			x_offset = (off_by) * major_step / m_majorTickIncrement;
 			if (m_majorTickCount%2 != 0)

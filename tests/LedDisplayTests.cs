@@ -104,5 +104,33 @@ namespace Dratalin.HMI.Tests
 				Assert.True(Painting.Count(bitmap, Color.Red, new Rectangle(41, 2, 39, 56)) > 0);
 			}
 		}
+
+		[Fact]
+		public void CaptionAndUnitsTextSetAfterVisibleShowAboveAndBelowTheDigits()
+		{
+			LedDisplay before = new LedDisplay();
+			LedDisplay after = new LedDisplay();
+			using (Form form = Painting.Show(before, after))
+			{
+				foreach (LedDisplay display in new LedDisplay[] {before, after})
+				{
+					display.Bounds = new Rectangle(0, 0, 200, 90);
+					display.Value = 12.34;
+				}
+				before.CaptionText = "VOLTS";
+				before.UnitsText = "mV";
+				before.CaptionVisible = true;
+				before.UnitsVisible = true;
+				after.CaptionVisible = true;
+				after.UnitsVisible = true;
+				after.CaptionText = "VOLTS";
+				after.UnitsText = "mV";
+				// Set after Visible, the texts paint exactly as those set before: "VOLTS" in the
+				// top half, "mV" in the bottom half.
+				Assert.Equal(0, Painting.Differences(Painting.Draw(before), Painting.Draw(after), new Rectangle(0, 0, 200, 90)));
+				Assert.True(Painting.Ink(after, delegate(Color c) { after.CaptionColor = c; }, Color.LimeGreen, new Rectangle(0, 0, 200, 45)) > 20);
+				Assert.True(Painting.Ink(after, delegate(Color c) { after.UnitsColor = c; }, Color.LimeGreen, new Rectangle(0, 45, 200, 45)) > 20);
+			}
+		}
 	}
 }

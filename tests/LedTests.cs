@@ -1,3 +1,4 @@
+using System;
 using System.Drawing;
 using System.Windows.Forms;
 using Xunit;
@@ -53,10 +54,12 @@ namespace Dratalin.HMI.Tests
 			led.CaptionText = "Pump";
 			using (Form form = Painting.Show(led))
 			{
-				Rectangle top = new Rectangle(2, 2, 56, 14);
-				Assert.Equal(0, Painting.Count(Painting.Draw(led), Color.Blue, top));
+				// The caption's ink lies in the top half, wherever its glyphs end.
+				Rectangle top = new Rectangle(0, 0, 60, 40);
+				Action<Color> caption = delegate(Color c) { led.CaptionColor = c; };
+				Assert.Equal(0, Painting.Ink(led, caption, Color.Blue, top));
 				led.CaptionVisible = true;
-				Assert.True(Painting.Count(Painting.Draw(led), Color.Blue, top) > 0);
+				Assert.True(Painting.Ink(led, caption, Color.Blue, top) > 20);
 			}
 		}
 

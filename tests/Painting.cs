@@ -1,3 +1,4 @@
+using System;
 using System.Drawing;
 using System.Windows.Forms;
 
@@ -48,6 +49,38 @@ namespace Dratalin.HMI.Tests
 				}
 			}
 			return count;
+		}
+
+		/// <summary>
+		/// Counts the pixels inside rect that differ between the two bitmaps.
+		/// </summary>
+		public static int Differences(Bitmap one, Bitmap other, Rectangle rect)
+		{
+			int count = 0;
+			for (int x = rect.Left; x < rect.Right; x++)
+			{
+				for (int y = rect.Top; y < rect.Bottom; y++)
+				{
+					if (one.GetPixel(x, y).ToArgb() != other.GetPixel(x, y).ToArgb())
+					{
+						count++;
+					}
+				}
+			}
+			return count;
+		}
+
+		/// <summary>
+		/// Counts the pixels inside rect that a text paints: those that change when paintIn gives
+		/// the text color instead of the control's background colour. Only the text's own ink
+		/// counts, however its glyphs are shaped and smoothed.
+		/// </summary>
+		public static int Ink(Control control, Action<Color> paintIn, Color color, Rectangle rect)
+		{
+			paintIn(control.BackColor);
+			Bitmap hidden = Draw(control);
+			paintIn(color);
+			return Differences(hidden, Draw(control), rect);
 		}
 	}
 }

@@ -40,13 +40,14 @@ namespace Dratalin.HMI.Tests
 
 		/// <summary>
 		/// The whole tick labels (drawn in blue) as {centre along the scale, width in pixels}; a
-		/// label cut by either end of the scale is left out.
+		/// label whose ink touches either end of the scale is cut there and left out.
 		/// </summary>
 		static List<int[]> Labels(Bitmap b, bool rows)
 		{
 			List<int[]> labels = new List<int[]>();
 			int start = -1, last = -1, left = int.MaxValue, right = -1;
-			for (int a = First(rows); a < First(rows) + 200; a++)
+			int end = First(rows) + 199;
+			for (int a = First(rows); a <= end; a++)
 			{
 				for (int c = 0; c < (rows ? b.Width : b.Height); c++)
 				{
@@ -62,10 +63,11 @@ namespace Dratalin.HMI.Tests
 						right = Math.Max(right, rows ? c : a);
 					}
 				}
-				// A label ends after a gap wider than the one between its digits.
-				if (start >= 0 && a - last > 4)
+				// A label ends after a gap wider than the one between its digits, or at the end of
+				// the scale.
+				if (start >= 0 && (a - last > 4 || a == end))
 				{
-					if (start > First(rows))
+					if (start > First(rows) && last < end)
 					{
 						labels.Add(new int[] {(start + last) / 2, right - left + 1});
 					}
@@ -88,25 +90,6 @@ namespace Dratalin.HMI.Tests
 				g.CopyFromScreen(control.PointToScreen(Point.Empty), Point.Empty, control.Size);
 			}
 			return bitmap;
-		}
-
-		/// <summary>
-		/// Counts the pixels inside rect that differ between the two bitmaps.
-		/// </summary>
-		static int Differences(Bitmap one, Bitmap other, Rectangle rect)
-		{
-			int count = 0;
-			for (int x = rect.Left; x < rect.Right; x++)
-			{
-				for (int y = rect.Top; y < rect.Bottom; y++)
-				{
-					if (one.GetPixel(x, y).ToArgb() != other.GetPixel(x, y).ToArgb())
-					{
-						count++;
-					}
-				}
-			}
-			return count;
 		}
 
 		[Fact]
@@ -146,6 +129,22 @@ namespace Dratalin.HMI.Tests
 					}
 					Assert.True(narrowest[1] * 3 < widest * 2);
 					Assert.InRange(narrowest[0], middle + 92 * down - 3, middle + 92 * down + 3);
+					// Below zero the scale rounds down too: at -29 the -30 tick is 0.1 of a step
+					// below the pointer, and the ticks and labels run from -50 to -10.
+					meter.Value = -29;
+					b = Painting.Draw(meter);
+					List<int> expected = new List<int>();
+					for (int k = -2; k <= 2; k++)
+					{
+						expected.Add(middle + 4 * down + 40 * k);
+					}
+					Assert.Equal(expected, Marks(b, rows, Color.Black));
+					List<int[]> labels = Labels(b, rows);
+					Assert.Equal(5, labels.Count);
+					for (int i = 0; i < 5; i++)
+					{
+						Assert.InRange(labels[i][0], expected[i] - 3, expected[i] + 3);
+					}
 					meter.RotaryScale.TickLabelsVisible = false;
 					Assert.Empty(Labels(Painting.Draw(meter), rows));
 				}
@@ -176,20 +175,22 @@ namespace Dratalin.HMI.Tests
 			meter.Value = 23;
 			using (Form form = Painting.Show(meter))
 			{
-				Rectangle top = new Rectangle(2, 2, 152, 10);
-				Rectangle bottom = new Rectangle(2, 58, 152, 8);
-				Bitmap b = Painting.Draw(meter);
-				Assert.Equal(152 * 10, Painting.Count(b, meter.BackColor, top));
-				Assert.Equal(152 * 8, Painting.Count(b, meter.BackColor, bottom));
+				// The caption's ink lies in the top half and the readout's in the bottom half,
+				// wherever their glyphs end.
+				Rectangle top = new Rectangle(0, 0, 156, 34);
+				Rectangle bottom = new Rectangle(0, 34, 156, 34);
+				Action<Color> caption = delegate(Color c) { meter.Caption.Color = c; };
+				Action<Color> readout = delegate(Color c) { meter.DisplayValue.Color = c; };
+				Assert.Equal(0, Painting.Ink(meter, caption, Color.Black, top));
+				Assert.Equal(0, Painting.Ink(meter, readout, Color.Black, bottom));
 				meter.Caption.Visible = true;
 				meter.DisplayValue.Visible = true;
-				b = Painting.Draw(meter);
-				Assert.True(Painting.Count(b, meter.BackColor, top) < 152 * 10 - 20);
-				int readout = Painting.Count(b, meter.BackColor, bottom);
-				Assert.True(readout < 152 * 8 - 20);
+				Assert.True(Painting.Ink(meter, caption, Color.Black, top) > 20);
+				int shown = Painting.Ink(meter, readout, Color.Black, bottom);
+				Assert.True(shown > 20);
 				// "23.0" has more ink than "23".
 				meter.DisplayValue.Precision = 0;
-				Assert.True(Painting.Count(Painting.Draw(meter), meter.BackColor, bottom) > readout + 5);
+				Assert.True(Painting.Ink(meter, readout, Color.Black, bottom) < shown - 5);
 			}
 		}
 
@@ -206,14 +207,14 @@ namespace Dratalin.HMI.Tests
 				Bitmap before = Screen(meter);
 				meter.RotaryScale.MajorTickIncrement = 20;
 				Bitmap increment = Screen(meter);
-				Assert.True(Differences(before, increment, scale) > 20);
+				Assert.True(Painting.Differences(before, increment, scale) > 20);
 				meter.Caption.Text = "Flow";
 				Bitmap caption = Screen(meter);
-				Assert.True(Differences(increment, caption, top) > 20);
+				Assert.True(Painting.Differences(increment, caption, top) > 20);
 				// A new Value only invalidates; it shows once the form handles its paint.
 				meter.Value = 23;
 				Application.DoEvents();
-				Assert.True(Differences(caption, Screen(meter), scale) > 20);
+				Assert.True(Painting.Differences(caption, Screen(meter), scale) > 20);
 			}
 		}
 	}

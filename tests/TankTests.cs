@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
@@ -67,9 +68,10 @@ namespace Dratalin.HMI.Tests
 				Assert.Equal(6, ticks.Count);
 				Assert.Equal(Color.Silver.ToArgb(), bitmap.GetPixel(wall + 10, ticks[2] - 8).ToArgb());
 				Assert.Equal(Color.Aqua.ToArgb(), bitmap.GetPixel(wall + 10, ticks[2] + 8).ToArgb());
-				// "100" beside the top tick has more ink than "0" beside the bottom one
+				// "100" beside the top tick has more ink than "0" beside the bottom one, each label
+				// taken whole: half a step above and below its tick, left of the tick's start.
 				Color back = tank.BackColor;
-				Assert.True(Ink(bitmap, back, new Rectangle(1, ticks[0] - 4, wall - 10, 8)) > Ink(bitmap, back, new Rectangle(1, ticks[5] - 4, wall - 10, 8)));
+				Assert.True(Ink(bitmap, back, new Rectangle(1, ticks[0] - 12, wall - 9, 25)) > Ink(bitmap, back, new Rectangle(1, ticks[5] - 12, wall - 9, 25)));
 
 				// "60.0" in the readout has more ink than "60"
 				Rectangle readout = new Rectangle(1, 178, 98, 20);
@@ -102,10 +104,12 @@ namespace Dratalin.HMI.Tests
 			tank.CaptionText = "Level";
 			using (Form form = Painting.Show(tank))
 			{
-				Rectangle top = new Rectangle(1, 1, 98, 10);
-				Assert.Equal(0, Ink(Painting.Draw(tank), tank.BackColor, top));
+				// The caption's ink lies in the top half, wherever its glyphs end.
+				Rectangle top = new Rectangle(0, 0, 100, 100);
+				Action<Color> caption = delegate(Color c) { tank.CaptionColor = c; };
+				Assert.Equal(0, Painting.Ink(tank, caption, Color.Black, top));
 				tank.CaptionVisible = true;
-				Assert.True(Ink(Painting.Draw(tank), tank.BackColor, top) > 20);
+				Assert.True(Painting.Ink(tank, caption, Color.Black, top) > 20);
 			}
 		}
 
