@@ -23,7 +23,9 @@ namespace Dratalin.HMI
             if(m_fontRatio != 1.0)
             {
                 Font tmpFont = new Font(font.Name, font.Size * m_fontRatio, font.Style);
-                return g.MeasureString(label, tmpFont);
+                SizeF size = g.MeasureString(label, tmpFont);
+                tmpFont.Dispose();
+                return size;
             }
             else
             {
@@ -36,6 +38,7 @@ namespace Dratalin.HMI
             {
                 Font tmpFont = new Font(font.Name, font.Size * m_fontRatio, font.Style);
                 g.DrawString(str, tmpFont, brush, x, y);
+                tmpFont.Dispose();
             }
             else
             {
@@ -52,6 +55,7 @@ namespace Dratalin.HMI
                 Font tmpFont = new Font(font.Name, font.Size * m_fontRatio, font.Style);
                 float x = rect.X + ((rect.Width - g.MeasureString(str, tmpFont).Width));
                 g.DrawString(str, tmpFont, brush, x, rect.Y);
+                tmpFont.Dispose();
             }
             else
             {
@@ -70,6 +74,7 @@ namespace Dratalin.HMI
                 Font tmpFont = new Font(font.Name, font.Size * m_fontRatio, font.Style);
                 float x = rect.X + ((rect.Width - g.MeasureString(str, tmpFont).Width) / 2);
                 g.DrawString(str, tmpFont, brush, x, rect.Y);
+                tmpFont.Dispose();
             }
             else
             {

@@ -125,14 +125,14 @@ namespace Dratalin.HMI{
 				System.Drawing.Rectangle rectangle3 = rectangle;
 				if (m_BorderStyle != BorderStyle.None)
 				{
-					brush = new SolidBrush(m_BorderColor);
+					brush.Color = m_BorderColor;
 					g.FillRectangle(brush, frame.Left, frame.Top, frame.Width, (int)m_BorderSize);
 					g.FillRectangle(brush, frame.Left, frame.Top, (int)m_BorderSize, frame.Height);
 						
 					//Change the step on what should be the shadowcolour
 					if (m_BorderStyle == BorderStyle.Fixed3D)
 					{
-						brush = new SolidBrush(m_BorderShadowColor);
+						brush.Color = m_BorderShadowColor;
 					}
 						
 					g.FillRectangle(brush, frame.Left, frame.Bottom - m_BorderSize, frame.Width, (int)m_BorderSize);
@@ -185,15 +185,15 @@ namespace Dratalin.HMI{
 					// A shadow ellipse is drawn 1 pixel to the right, and the lit or unlit ellipse
 					// is drawn 1 pixel inset over it, leaving a thin shadow rim.
 					rectangle3.Offset( +1, 0);
-					brush = new SolidBrush(m_BorderShadowColor);
+					brush.Color = m_BorderShadowColor;
 					g.FillEllipse(brush, rectangle3);
 					if (m_value)
 					{
-						brush = new SolidBrush(m_colorOn);
+						brush.Color = m_colorOn;
 					} 
 					else 
 					{
-						brush = new SolidBrush(m_colorOff);
+						brush.Color = m_colorOff;
 					}
 					rectangle3.Offset( -1, 0);
 					rectangle3.Inflate( - (int)(1), - (int)(1));
@@ -205,18 +205,18 @@ namespace Dratalin.HMI{
 					// colour. The fill is then inset 1 pixel so it keeps these edges.
 					g.DrawLine(pen, rectangle3.Left, rectangle3.Top, rectangle3.Right - 1, rectangle3.Top);
 					g.DrawLine(pen, rectangle3.Left, rectangle3.Top, rectangle3.Left, rectangle3.Bottom - 1);
-					pen = new Pen(m_BorderShadowColor);
+					pen.Color = m_BorderShadowColor;
 					g.DrawLine(pen, rectangle3.Left, rectangle3.Bottom - 1, rectangle3.Right - 1, rectangle3.Bottom - 1);
 					g.DrawLine(pen, rectangle3.Right - 1, rectangle3.Top + 1, rectangle3.Right - 1, rectangle3.Bottom - 1);
 					pen.Dispose();
 					rectangle3.Inflate( - (int)(1), - (int)(1));
 					if (m_value)
 					{
-						brush = new SolidBrush(m_colorOn);
+						brush.Color = m_colorOn;
 					} 
 					else 
 					{
-						brush = new SolidBrush(m_colorOff);
+						brush.Color = m_colorOff;
 					}
 					g.FillRectangle(brush, rectangle3);
 				}
@@ -224,7 +224,7 @@ namespace Dratalin.HMI{
 			}
 			catch
 			{
-				brush = new SolidBrush(this.BackColor);
+				brush.Color = this.BackColor;
 				g.FillRectangle(brush, this.ClientRectangle);
 			}
 			brush.Dispose();

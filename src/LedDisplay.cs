@@ -157,7 +157,7 @@ namespace Dratalin.HMI{
 					System.Drawing.Rectangle rectangle = r;
 					if (m_BorderStyle != BorderStyle.None)
 					{
-						brush = new SolidBrush(m_BorderColor);
+						brush.Color = m_BorderColor;
 						// Top and left edges use the border colour. Bottom and right use the
 						// shadow colour only for Fixed3D, which gives a sunken look.
 						g.FillRectangle(brush, rectangle.Left, rectangle.Top, rectangle.Width, (int)m_BorderSize);
@@ -166,7 +166,7 @@ namespace Dratalin.HMI{
 						//Change the step on what should be the shadowcolour
 						if (m_BorderStyle == BorderStyle.Fixed3D)
 						{
-							brush = new SolidBrush(m_BorderShadowColor);
+							brush.Color = m_BorderShadowColor;
 						}
 						
 						g.FillRectangle(brush, rectangle.Left, rectangle.Bottom - m_BorderSize, rectangle.Width, (int)m_BorderSize);
@@ -189,7 +189,7 @@ namespace Dratalin.HMI{
 			}
 			catch
 			{
-				brush = new SolidBrush(this.BackColor);
+				brush.Color = this.BackColor;
 				g.FillRectangle(brush, this.ClientRectangle);
 			}
 			brush.Dispose();
@@ -714,6 +714,11 @@ namespace Dratalin.HMI{
 				{
 					rc.Offset(0, m_units.Rectangle.Height);
 				}
+			}
+
+			if (g != null)
+			{
+				g.Dispose();
 			}
 
 			// Integer division, so any leftover pixels stay unused at the right. A width of 158

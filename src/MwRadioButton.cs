@@ -424,11 +424,11 @@ namespace Dratalin.HMI
                     // Draw a circle
                     if(this.Enabled == true)
                     {
-                        brush = new SolidBrush(Color.White);
+                        brush.Color = Color.White;
                     }
                     else
                     {
-                        brush = new SolidBrush(SystemColors.Control);
+                        brush.Color = SystemColors.Control;
                     }
                     // The circle's diameter is the control height minus 2, e.g. 18 px for a 20 px
                     // control. The check dot is inset 4 px each side, giving 10 px.
@@ -439,7 +439,7 @@ namespace Dratalin.HMI
 
                     if(m_Checked)
                     {
-                        brush = new SolidBrush(this.ForeColor);
+                        brush.Color = this.ForeColor;
                         innerRC.Inflate(-4,-4);
                         g.FillEllipse(brush, innerRC);
                     }
@@ -448,11 +448,11 @@ namespace Dratalin.HMI
 
                 if(this.Enabled == true)
                 {
-                    brush = new SolidBrush(this.ForeColor);
+                    brush.Color = this.ForeColor;
                 }
                 else
                 {
-                    brush = new SolidBrush(SystemColors.ControlDark);
+                    brush.Color = SystemColors.ControlDark;
                 }
 
                 SizeF textSize = GetLabelSize(g, this.Text, this.Font);
@@ -475,6 +475,8 @@ namespace Dratalin.HMI
             {
                 if(brush != null)
                     brush.Dispose();
+                if(pen != null)
+                    pen.Dispose();
             }
         }
         protected SizeF GetLabelSize(Graphics g, string label, Font font)

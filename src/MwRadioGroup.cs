@@ -120,10 +120,10 @@ namespace Dratalin.HMI {
                 bkbrush = new SolidBrush(BackColor);
                 g.FillRectangle(bkbrush, ClientRectangle);
 
-                bkbrush = new SolidBrush(m_BorderShadowColor);
+                bkbrush.Color = m_BorderShadowColor;
                 g.FillRectangle(bkbrush, clientRc.Left, clientRc.Top, clientRc.Width, m_BorderSize);
                 g.FillRectangle(bkbrush, clientRc.Left, clientRc.Top, m_BorderSize, clientRc.Height);
-                bkbrush = new SolidBrush(m_BorderColor);
+                bkbrush.Color = m_BorderColor;
                 g.FillRectangle(bkbrush, clientRc.Left, clientRc.Bottom - m_BorderSize, clientRc.Width, m_BorderSize);
                 // Starts at Top + m_BorderSize so the right edge does not paint over the top
                 // shadow strip.
@@ -156,8 +156,12 @@ namespace Dratalin.HMI {
             m_DrawingRectangle.Offset(m_BorderSize, m_BorderSize);
             m_DrawingRectangle.Height -= (2 * m_BorderSize) + 2;
             m_DrawingRectangle.Width -= (2 * m_BorderSize) + 2;
-            // All existing buttons are discarded. Their checked state is not carried over, and
-            // m_SelectedIndex is left as it was.
+            // All existing buttons are discarded and disposed. Their checked state is not carried
+            // over, and m_SelectedIndex is left as it was.
+            for (int i = Controls.Count - 1; i >= 0; i--)
+            {
+                Controls[i].Dispose();
+            }
             Controls.Clear();
             int cnt = Items.Count;
             if (cnt > 0)

@@ -154,7 +154,7 @@ namespace Dratalin.HMI {
 
             Graphics g = m_paintBuffer.Graphics;
             // A brush is created up front so the Dispose call after the try block always has one.
-            // Brushes replaced during painting are not disposed.
+            // Painting changes its colour rather than replacing it.
             SolidBrush bkbrush = new SolidBrush(this.BackColor);
             try
             {
@@ -167,14 +167,14 @@ namespace Dratalin.HMI {
                 // except None uses BorderColor on all four edges.
                 if (m_BorderStyle != BorderStyle.None)
                 {
-                    bkbrush = new SolidBrush(m_BorderColor);
+                    bkbrush.Color = m_BorderColor;
                     //Top
                     g.FillRectangle(bkbrush, rcBorder.Left, rcBorder.Top, rcBorder.Width, m_BorderSize);
                     //Left
                     g.FillRectangle(bkbrush, rcBorder.Left, rcBorder.Top, m_BorderSize, rcBorder.Height);
                     if (m_BorderStyle == BorderStyle.Fixed3D)
                     {
-                        bkbrush = new SolidBrush(m_BorderShadowColor);
+                        bkbrush.Color = m_BorderShadowColor;
                     }
 
                     //Bottom
@@ -211,7 +211,7 @@ namespace Dratalin.HMI {
             catch
             {
 
-                bkbrush = new SolidBrush(this.BackColor);
+                bkbrush.Color = this.BackColor;
                 g.FillRectangle(bkbrush, this.ClientRectangle);
             }
 

@@ -155,7 +155,7 @@ namespace Dratalin.HMI
 
 				if (m_BorderStyle != BorderStyle.None)
 				{
-					b = new SolidBrush(m_BorderColor);
+					b.Color = m_BorderColor;
 					g.FillRectangle(b, border_rectangle.Left, border_rectangle.Top, border_rectangle.Width, m_BorderSize);
 					g.FillRectangle(b, border_rectangle.Left, border_rectangle.Top, m_BorderSize, border_rectangle.Height);
 
@@ -163,7 +163,7 @@ namespace Dratalin.HMI
 					// non-None style draws all four edges in m_BorderColor.
 					if (m_BorderStyle == BorderStyle.Fixed3D)
 					{
-						b = new SolidBrush(m_BorderShadowColor);
+						b.Color = m_BorderShadowColor;
 					}
 
 					g.FillRectangle(b, border_rectangle.Left, border_rectangle.Bottom - m_BorderSize, border_rectangle.Width, m_BorderSize);
@@ -191,7 +191,7 @@ namespace Dratalin.HMI
 			//in case of error, fill the control with solid color to cover its tracks
 			catch
 			{
-				b = new SolidBrush(this.BackColor);
+				b.Color = this.BackColor;
 				g.FillRectangle(b, this.ClientRectangle);
 			}
 			b.Dispose();

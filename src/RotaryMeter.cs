@@ -185,13 +185,13 @@ namespace Dratalin.HMI
                 // every side, e.g. 156x68 with size 1 becomes 154x66 at (1,1).
                 if(m_borderStyle != System.Windows.Forms.BorderStyle.None)
                 {
-                    brush = new SolidBrush(m_borderColor);
+                    brush.Color = m_borderColor;
                     g.FillRectangle(brush, tmpRc.Left, tmpRc.Top, tmpRc.Width, (int)m_borderSize);
                     g.FillRectangle(brush, tmpRc.Left, tmpRc.Top, (int)m_borderSize, tmpRc.Height);
 
                     if(m_borderStyle == System.Windows.Forms.BorderStyle.Fixed3D)
                     {
-                        brush = new SolidBrush(m_borderShadowColor);
+                        brush.Color = m_borderShadowColor;
                     }
                     g.FillRectangle(brush, tmpRc.Left, tmpRc.Bottom-m_borderSize, tmpRc.Width, (int)m_borderSize);
                     // The right edge starts below the top edge, so the top-right corner keeps the
@@ -259,7 +259,7 @@ namespace Dratalin.HMI
             {
                 // Any failure while drawing leaves a plain BackColor fill instead of a half-drawn
                 // meter.
-                brush = new SolidBrush(this.BackColor);
+                brush.Color = this.BackColor;
                 g.FillRectangle(brush, this.ClientRectangle);
             }
             finally

@@ -231,7 +231,7 @@ namespace Dratalin.HMI
 
 			// Top and left edges use borderColor; bottom and right use borderShadowColor, which
 			// gives a raised or sunken look.
-			p = new Pen(borderShadowColor);
+			p.Color = borderShadowColor;
 			g.DrawLine(p, rectangle.Left, rectangle.Bottom, rectangle.Right, rectangle.Bottom);
 			g.DrawLine(p, rectangle.Right, rectangle.Top, rectangle.Right, rectangle.Bottom);
 
@@ -245,7 +245,7 @@ namespace Dratalin.HMI
 			Region r = g.Clip;
 			// Ticks and labels are laid out past both ends of the area on purpose, so the scale
 			// can scroll; the clip trims them.
-			g.Clip = new Region(rectangle);
+			g.SetClip(rectangle);
 			if (vertical)
 			{
 				DrawVertical(g, rectangle, value, pointer);
@@ -255,6 +255,7 @@ namespace Dratalin.HMI
 				DrawHorizontal(g, rectangle, value, pointer);
 			}
 			g.Clip = r;
+			r.Dispose();
 		}
 
 		/// <summary>

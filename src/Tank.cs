@@ -188,11 +188,12 @@ namespace Dratalin.HMI
                     Region saveClip = g.Clip;
                     // During a value-only repaint, the background is refilled only inside the
                     // readout rectangle, so a shorter new text leaves no old digits behind.
-                    g.Clip = new Region(m_displayValue.Rectangle );
+                    g.SetClip(m_displayValue.Rectangle);
                     {
                         GradientHelper.FillGradientRectangle(g, rcClient, BackColor, m_BackgroundGradientColor, m_BackgroundGradient, Site);
                     }
                     g.Clip = saveClip;
+                    saveClip.Dispose();
                 }
 
                 Rectangle rcBorder = rcClient;
@@ -205,13 +206,13 @@ namespace Dratalin.HMI
                     {
                         // Top and left edges use the border color. Bottom and right edges use the
                         // shadow color only for Fixed3D, which gives the raised look.
-                        brush = new SolidBrush(m_BorderColor);
+                        brush.Color = m_BorderColor;
                         g.FillRectangle(brush, rcBorder.Left, rcBorder.Top, rcBorder.Width, m_BorderSize);
                         g.FillRectangle(brush, rcBorder.Left, rcBorder.Top, m_BorderSize, rcBorder.Height);
 
                         if (m_BorderStyle == BorderStyle.Fixed3D)
                         {
-                            brush = new SolidBrush(m_BorderShadowColor);
+                            brush.Color = m_BorderShadowColor;
                         }
 
                         g.FillRectangle(brush, rcBorder.Left, rcBorder.Bottom - m_BorderSize, rcBorder.Width, m_BorderSize);
@@ -264,7 +265,7 @@ namespace Dratalin.HMI
             }
             catch
             {
-                brush = new SolidBrush(BackColor);
+                brush.Color = BackColor;
                 g.FillRectangle(brush, ClientRectangle);
             }
 
@@ -402,24 +403,29 @@ namespace Dratalin.HMI
 						if (rank == 1)
 						{
 							int length = array.Length;
+							int count = 0;
 							double val = 0; 
 							for (int index = 0; index < length; index ++)
 							{
 								try
 								{
-									// When an element fails to convert, summing stops, but the
-									// total is still divided by the full length. For example, [10,
-									// 20, "x", 40] gives 30/4 = 7.5.
+									// When an element fails to convert, summing stops, and the
+									// total is divided by the elements summed. For example, [10,
+									// 20, "x", 40] gives 30/2 = 15.
 									val += (double)Convert.ChangeType(array.GetValue(index), TypeCode.Double);
+									count++;
 								}
 								catch
 								{
 									break;
 								}
 							}
-							// Array means are not clamped to MinValue or MaxValue, unlike single
-							// values. An empty array gives 0/0, which is NaN.
-							m_value = val / length;
+							// Array means are clamped to MinValue and MaxValue, like single values.
+							// An array with no element summed leaves the value unchanged.
+							if (count > 0)
+							{
+								m_value = Math.Max((double)m_scale.MinValue, Math.Min((double)m_scale.MaxValue, val / count));
+							}
 						}
 					}
 					else 

@@ -204,9 +204,10 @@ namespace Dratalin.HMI
               // On a partial repaint only the readout area is cleared under a temporary clip. The
               // clip is restored afterwards so the bar can still be drawn.
               Region rgn = g.Clip;
-              g.Clip = new Region(m_displayValue.Rectangle);
+              g.SetClip(m_displayValue.Rectangle);
               GradientHelper.FillGradientRectangle(g, clientRectangle, BackColor, m_BackgroundGradientColor, m_BackgroundGradient, Site);
               g.Clip = rgn;
+              rgn.Dispose();
           }
         }
 
@@ -219,14 +220,14 @@ namespace Dratalin.HMI
             if (m_repaint)
             {
                 // change border color to fake 3-D for FixedSingle and Fixed3D
-                brush = new SolidBrush(m_BorderColor);
+                brush.Color = m_BorderColor;
 
                 g.FillRectangle(brush, borderRectangle.Left, borderRectangle.Top, borderRectangle.Width, m_BorderSize);
                 g.FillRectangle(brush, borderRectangle.Left, borderRectangle.Top, m_BorderSize, borderRectangle.Height);
 
                 if (m_BorderStyle == BorderStyle.Fixed3D)
                 {
-                    brush = new SolidBrush(m_BorderShadowColor);
+                    brush.Color = m_BorderShadowColor;
                 }
 
                 g.FillRectangle(brush, borderRectangle.Left, borderRectangle.Bottom - m_BorderSize, borderRectangle.Width, m_BorderSize);
@@ -280,7 +281,7 @@ namespace Dratalin.HMI
       }
       catch
       {
-        brush = new SolidBrush(BackColor);
+        brush.Color = BackColor;
         g.FillRectangle(brush, ClientRectangle);
       }
 
@@ -315,26 +316,28 @@ namespace Dratalin.HMI
             if (rank == 1)
             {
               int length = array.Length;
+              int count = 0;
               double sum = 0.0d;
               for (int i=0; i<length; i++)
               {
                 try
                 {
-                  // An element that cannot be converted stops the sum, but the divisor is still
-                  // the full length. With {10, "x", 30} the sum is 10 and the value is 10/3, about
-                  // 3.33.
+                  // An element that cannot be converted stops the sum, and the divisor is the
+                  // number of elements summed. With {10, "x", 30} the sum is 10 and the value is
+                  // 10/1 = 10.
                   sum += (double)System.Convert.ChangeType(array.GetValue(i), TypeCode.Double);
+                  count++;
                 }
                 catch
                 {
                   break;
                 }
               }
-              // An empty array leaves m_value unchanged. The array mean is not clamped to MinValue
-              // or MaxValue, unlike a scalar.
-              if (length > 0)
+              // An array with no element summed leaves m_value unchanged. The array mean is
+              // clamped to MinValue and MaxValue, like a scalar.
+              if (count > 0)
               {
-                m_value = sum / length;
+                m_value = Math.Max((double)m_scale.MinValue, Math.Min((double)m_scale.MaxValue, sum / count));
               }
             }
           }
@@ -734,7 +737,7 @@ namespace Dratalin.HMI
       g.DrawLine(pen, m_barRectangle.Left, m_barRectangle.Top, m_barRectangle.Right, m_barRectangle.Top);
       g.DrawLine(pen, m_barRectangle.Left, m_barRectangle.Top, m_barRectangle.Left, m_barRectangle.Bottom);
 
-      pen = new Pen(m_BorderShadowColor);
+      pen.Color = m_BorderShadowColor;
       g.DrawLine(pen, m_barRectangle.Left, m_barRectangle.Bottom, m_barRectangle.Right, m_barRectangle.Bottom);
       g.DrawLine(pen, m_barRectangle.Right, m_barRectangle.Top, m_barRectangle.Right, m_barRectangle.Bottom);
 
@@ -755,7 +758,7 @@ namespace Dratalin.HMI
       }
       g.FillEllipse(brush, rcEllipse);
 
-      pen = new Pen(m_BorderColor);
+      pen.Color = m_BorderColor;
       g.DrawEllipse(pen, rcEllipse);
 
       if (m_QuickDrawMode)
