@@ -122,7 +122,7 @@ namespace Dratalin.HMI{
 				g.FillRectangle(brush, rectangle);
 				
 				System.Drawing.Rectangle frame = rectangle;
-				System.Drawing.Rectangle rectangle3 = rectangle;
+				System.Drawing.Rectangle ledRectangle = rectangle;
 				if (m_BorderStyle != BorderStyle.None)
 				{
 					brush.Color = m_BorderColor;
@@ -138,55 +138,55 @@ namespace Dratalin.HMI{
 					g.FillRectangle(brush, frame.Left, frame.Bottom - m_BorderSize, frame.Width, (int)m_BorderSize);
 					g.FillRectangle(brush, frame.Right - m_BorderSize, frame.Top + m_BorderSize, (int)m_BorderSize, frame.Height - m_BorderSize);
 					// The lamp and caption are placed inside the border.
-					rectangle3.Inflate(-m_BorderSize, -m_BorderSize);
+					ledRectangle.Inflate(-m_BorderSize, -m_BorderSize);
 				}
 
 				if(this.m_caption.Visible)
 				{
-					m_caption.Rectangle = CalculateCaptionRectangle(g, rectangle3);
+					m_caption.Rectangle = CalculateCaptionRectangle(g, ledRectangle);
 					m_caption.Draw(g, m_caption.Rectangle);
-					rectangle3.Height -= m_caption.Rectangle.Height;
+					ledRectangle.Height -= m_caption.Rectangle.Height;
 					if (m_caption.Placement == CaptionPlacement.Top)
 					{
-						rectangle3.Offset(0, m_caption.Rectangle.Height);
+						ledRectangle.Offset(0, m_caption.Rectangle.Height);
 					}
 				}
 				
 				// This rectangle is stored before squaring. It is the area the Value setter
 				// invalidates, so it covers the lamp wherever it ends up inside.
-				m_LedRectangle = rectangle3;
+				m_LedRectangle = ledRectangle;
 								
 				//Now adjust for "square" drawing setting bitmap up
-				if (rectangle3.Width > rectangle3.Height)
+				if (ledRectangle.Width > ledRectangle.Height)
 				{
-					rectangle3.Width = rectangle3.Height;
+					ledRectangle.Width = ledRectangle.Height;
 				} 
-				else if(rectangle.Height > rectangle3.Width) 
+				else if(rectangle.Height > ledRectangle.Width) 
 				{
-					rectangle3.Height = rectangle3.Width; 					
+					ledRectangle.Height = ledRectangle.Width; 					
 				}
 				// A margin of 10% of the side is taken on each edge, so a 40-pixel square becomes
 				// 32.
-				rectangle3.Inflate( - (int)(rectangle3.Width * .1), - (int)(rectangle3.Width * .1));
-				int xPaddingFromLeft = rectangle3.Left - base.ClientRectangle.Left;
-				int xPaddingFromRight = base.ClientRectangle.Right - rectangle3.Right;
+				ledRectangle.Inflate( - (int)(ledRectangle.Width * .1), - (int)(ledRectangle.Width * .1));
+				int xPaddingFromLeft = ledRectangle.Left - base.ClientRectangle.Left;
+				int xPaddingFromRight = base.ClientRectangle.Right - ledRectangle.Right;
 				if (xPaddingFromLeft != xPaddingFromRight)
 				{
 					// The lamp is centred horizontally on the whole client width. Left padding 4
 					// and right padding 14 give a shift of 5 to the right.
-					rectangle3.Offset((xPaddingFromRight - xPaddingFromLeft)/2, 0);
+					ledRectangle.Offset((xPaddingFromRight - xPaddingFromLeft)/2, 0);
 				}
 
 				Pen pen = new Pen(m_BorderColor);
 				if (m_Shape == Shape.Circular)
 				{
-					g.DrawEllipse(pen, rectangle3);
+					g.DrawEllipse(pen, ledRectangle);
 					pen.Dispose();
 					// A shadow ellipse is drawn 1 pixel to the right, and the lit or unlit ellipse
 					// is drawn 1 pixel inset over it, leaving a thin shadow rim.
-					rectangle3.Offset( +1, 0);
+					ledRectangle.Offset( +1, 0);
 					brush.Color = m_BorderShadowColor;
-					g.FillEllipse(brush, rectangle3);
+					g.FillEllipse(brush, ledRectangle);
 					if (m_value)
 					{
 						brush.Color = m_colorOn;
@@ -195,21 +195,21 @@ namespace Dratalin.HMI{
 					{
 						brush.Color = m_colorOff;
 					}
-					rectangle3.Offset( -1, 0);
-					rectangle3.Inflate( - (int)(1), - (int)(1));
-					g.FillEllipse(brush, rectangle3);
+					ledRectangle.Offset( -1, 0);
+					ledRectangle.Inflate( - (int)(1), - (int)(1));
+					g.FillEllipse(brush, ledRectangle);
 				}
 				else
 				{
 					// Top and left edges use the border colour, bottom and right the shadow
 					// colour. The fill is then inset 1 pixel so it keeps these edges.
-					g.DrawLine(pen, rectangle3.Left, rectangle3.Top, rectangle3.Right - 1, rectangle3.Top);
-					g.DrawLine(pen, rectangle3.Left, rectangle3.Top, rectangle3.Left, rectangle3.Bottom - 1);
+					g.DrawLine(pen, ledRectangle.Left, ledRectangle.Top, ledRectangle.Right - 1, ledRectangle.Top);
+					g.DrawLine(pen, ledRectangle.Left, ledRectangle.Top, ledRectangle.Left, ledRectangle.Bottom - 1);
 					pen.Color = m_BorderShadowColor;
-					g.DrawLine(pen, rectangle3.Left, rectangle3.Bottom - 1, rectangle3.Right - 1, rectangle3.Bottom - 1);
-					g.DrawLine(pen, rectangle3.Right - 1, rectangle3.Top + 1, rectangle3.Right - 1, rectangle3.Bottom - 1);
+					g.DrawLine(pen, ledRectangle.Left, ledRectangle.Bottom - 1, ledRectangle.Right - 1, ledRectangle.Bottom - 1);
+					g.DrawLine(pen, ledRectangle.Right - 1, ledRectangle.Top + 1, ledRectangle.Right - 1, ledRectangle.Bottom - 1);
 					pen.Dispose();
-					rectangle3.Inflate( - (int)(1), - (int)(1));
+					ledRectangle.Inflate( - (int)(1), - (int)(1));
 					if (m_value)
 					{
 						brush.Color = m_colorOn;
@@ -218,9 +218,9 @@ namespace Dratalin.HMI{
 					{
 						brush.Color = m_colorOff;
 					}
-					g.FillRectangle(brush, rectangle3);
+					g.FillRectangle(brush, ledRectangle);
 				}
-				DrawText(g, rectangle3);
+				DrawText(g, ledRectangle);
 			}
 			catch
 			{

@@ -166,12 +166,11 @@ namespace Dratalin.HMI {
             int cnt = Items.Count;
             if (cnt > 0)
             {
-                // Despite its name, colNum is the number of rows. For example, 5 items in 2
-                // columns give ceil(5/2) = 3 rows, so a 124x44 area gives colWidth 62 and
-                // rowHeight 14.
+                // For example, 5 items in 2 columns give ceil(5/2) = 3 rows, so a 124x44 area gives
+                // colWidth 62 and rowHeight 14.
                 int colWidth = m_DrawingRectangle.Width / m_NumberOfColumns;
-                int colNum = (int)Math.Ceiling(cnt / (double)m_NumberOfColumns);
-                int rowHeight = m_DrawingRectangle.Height / colNum;
+                int rowCount = (int)Math.Ceiling(cnt / (double)m_NumberOfColumns);
+                int rowHeight = m_DrawingRectangle.Height / rowCount;
                 int col = 0;
                 int row = 0;
 
@@ -280,8 +279,8 @@ namespace Dratalin.HMI {
             if (cnt > 0)
             {
                 int colWidth = m_DrawingRectangle.Width / m_NumberOfColumns;
-                int colNum = (int)Math.Ceiling(cnt / (double)m_NumberOfColumns);
-                int rowHeight = m_DrawingRectangle.Height / colNum;
+                int rowCount = (int)Math.Ceiling(cnt / (double)m_NumberOfColumns);
+                int rowHeight = m_DrawingRectangle.Height / rowCount;
                 int col = 0;
                 int row = 0;
 

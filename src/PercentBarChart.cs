@@ -27,7 +27,7 @@ namespace Dratalin.HMI {
         /// Bars take their colours from this array. BarColors and DataLabels default to eight
         /// entries each.
         /// </summary>
-        protected Color[] m_SliceColors = {Color.Red,
+        protected Color[] m_BarColors = {Color.Red,
         Color.RoyalBlue,
         Color.Purple,
         Color.Turquoise,
@@ -366,9 +366,9 @@ namespace Dratalin.HMI {
 
         public Color[] BarColors
         {
-            get { return m_SliceColors; }
+            get { return m_BarColors; }
             set { 
-                m_SliceColors = value;
+                m_BarColors = value;
                 Refresh();
             }
         }
@@ -418,7 +418,7 @@ namespace Dratalin.HMI {
         {
             SizeF szCaption = GraphicsHelper.GetLabelSize(g, m_caption.Text, m_caption.Font);
 
-            int heightOffset = (int)szCaption.Height + 2;
+            int captionHeight = (int)szCaption.Height + 2;
 
 
             Rectangle rc = Rectangle.Empty;
@@ -431,10 +431,10 @@ namespace Dratalin.HMI {
             }
             else
             {
-                rc.Y = clientRectangle.Bottom - heightOffset;
+                rc.Y = clientRectangle.Bottom - captionHeight;
                 rc.Offset(0, -1);
             }
-            rc.Height = heightOffset;
+            rc.Height = captionHeight;
 
             return rc;
         }

@@ -22,7 +22,7 @@ namespace Dratalin.HMI
             {
                 int height = (int)(rect.Height * m_values[i] / total);
                 Rectangle bar = new Rectangle(rect.X + i * barWidth + 2, rect.Bottom - height, barWidth - 4, height);
-                SolidBrush brush = new SolidBrush(m_SliceColors[i % m_SliceColors.Length]);
+                SolidBrush brush = new SolidBrush(m_BarColors[i % m_BarColors.Length]);
                 g.FillRectangle(brush, bar);
                 brush.Dispose();
 

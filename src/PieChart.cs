@@ -500,13 +500,13 @@ namespace Dratalin.HMI
 
 			Point[] points = new Point[count+1];
 			double step = sweep/(count-1);
-			double deg_per_rad = Math.PI/180.0;
+			double rad_per_deg = Math.PI/180.0;
 			for (int i=0; i<count; i++)
 			{
 				// Angles are in degrees. Because screen y grows downward, increasing angles run
 				// clockwise from the positive x axis.
-				points[i].X = (int) (center.X + Math.Cos((start)*deg_per_rad) * radius);
-				points[i].Y = (int) (center.Y + Math.Sin((start)*deg_per_rad) * radius);
+				points[i].X = (int) (center.X + Math.Cos((start)*rad_per_deg) * radius);
+				points[i].Y = (int) (center.Y + Math.Sin((start)*rad_per_deg) * radius);
 				start = start + step;
 			}
 			// Closing the polygon at the centre turns the arc into a wedge.

@@ -39,10 +39,10 @@ namespace Dratalin.HMI
 			m_SliceAngles = angles;
 
 			SolidBrush labelBrush = new SolidBrush(m_LabelColor);
-			double deg_per_rad = Math.PI / 180.0;
+			double rad_per_deg = Math.PI / 180.0;
 			for (int i = 0; i < m_values.Length; i++)
 			{
-				double middle = (angles[i] - 360 * m_values[i] / total / 2) * deg_per_rad;
+				double middle = (angles[i] - 360 * m_values[i] / total / 2) * rad_per_deg;
 				string dataLabel = (m_ShowDataLabels && i < m_DataLabels.Length) ? m_DataLabels[i] : null;
 				GraphicsHelper.DrawChartLabel(g, m_LabelFont, labelBrush,
 					(float)(center.X + Math.Cos(middle) * radius * 0.6), (float)(center.Y + Math.Sin(middle) * radius * 0.6),

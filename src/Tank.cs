@@ -293,13 +293,11 @@ namespace Dratalin.HMI
 			m_barPosition = CalculateBarPosition(value);
 			int lBarTop  = m_barPosition.Y;
 			int lBarLeft = barRectangle.Left + 2;
-			// The name says Right, but the value is used as the fill width: right edge minus left
-			// edge.
-			int lBarRight = barRectangle.Right - lBarLeft;
+			int lBarWidth = barRectangle.Right - lBarLeft;
 			int lBarBottom = barRectangle.Bottom;     
 
 			SolidBrush brush = new SolidBrush(normalColor);
-            g.FillRectangle(brush, lBarLeft, lBarTop, lBarRight, lBarBottom - lBarTop);
+            g.FillRectangle(brush, lBarLeft, lBarTop, lBarWidth, lBarBottom - lBarTop);
 		    brush.Dispose();
 		}
        
@@ -892,11 +890,11 @@ namespace Dratalin.HMI
 
             int lBarTop  = m_barPosition.Y;
             int lBarLeft = m_barRectangle.Left + 2;
-            int lBarRight = m_barRectangle.Right - lBarLeft;
+            int lBarWidth = m_barRectangle.Right - lBarLeft;
             int lBarBottom = m_barRectangle.Bottom;
 
             brush.Color = m_barColor ;
-            g.FillRectangle(brush, lBarLeft, lBarTop, lBarRight, lBarBottom - lBarTop);
+            g.FillRectangle(brush, lBarLeft, lBarTop, lBarWidth, lBarBottom - lBarTop);
 
             g.DrawLine(pen, m_barRectangle.Left, m_barRectangle.Top, m_barRectangle.Left, m_barRectangle.Bottom);
 

@@ -778,8 +778,7 @@ namespace Dratalin.HMI
     {
       barRectangle.Inflate(0, -2);
       m_barPosition = CalculateBarPosition(value);
-      Point pointLowAlarm = CalculateBarPosition(m_scale.LowAlarmValue);
-      int yLowAlarm = pointLowAlarm.Y;
+      int yLowAlarm = CalculateBarPosition(m_scale.LowAlarmValue).Y;
       int yHighAlarm = CalculateBarPosition(m_scale.HighAlarmValue).Y;
       Point pStart = Point.Empty;
       Point pEnd = Point.Empty;
