@@ -126,8 +126,8 @@ namespace Dratalin.HMI{
 				if (m_BorderStyle != BorderStyle.None)
 				{
 					brush.Color = m_BorderColor;
-					g.FillRectangle(brush, frame.Left, frame.Top, frame.Width, (int)m_BorderSize);
-					g.FillRectangle(brush, frame.Left, frame.Top, (int)m_BorderSize, frame.Height);
+					g.FillRectangle(brush, frame.Left, frame.Top, frame.Width, m_BorderSize);
+					g.FillRectangle(brush, frame.Left, frame.Top, m_BorderSize, frame.Height);
 						
 					//Change the step on what should be the shadowcolour
 					if (m_BorderStyle == BorderStyle.Fixed3D)
@@ -135,8 +135,8 @@ namespace Dratalin.HMI{
 						brush.Color = m_BorderShadowColor;
 					}
 						
-					g.FillRectangle(brush, frame.Left, frame.Bottom - m_BorderSize, frame.Width, (int)m_BorderSize);
-					g.FillRectangle(brush, frame.Right - m_BorderSize, frame.Top + m_BorderSize, (int)m_BorderSize, frame.Height - m_BorderSize);
+					g.FillRectangle(brush, frame.Left, frame.Bottom - m_BorderSize, frame.Width, m_BorderSize);
+					g.FillRectangle(brush, frame.Right - m_BorderSize, frame.Top + m_BorderSize, m_BorderSize, frame.Height - m_BorderSize);
 					// The lamp and caption are placed inside the border.
 					ledRectangle.Inflate(-m_BorderSize, -m_BorderSize);
 				}
@@ -196,7 +196,7 @@ namespace Dratalin.HMI{
 						brush.Color = m_colorOff;
 					}
 					ledRectangle.Offset( -1, 0);
-					ledRectangle.Inflate( - (int)(1), - (int)(1));
+					ledRectangle.Inflate(-1, -1);
 					g.FillEllipse(brush, ledRectangle);
 				}
 				else
@@ -209,7 +209,7 @@ namespace Dratalin.HMI{
 					g.DrawLine(pen, ledRectangle.Left, ledRectangle.Bottom - 1, ledRectangle.Right - 1, ledRectangle.Bottom - 1);
 					g.DrawLine(pen, ledRectangle.Right - 1, ledRectangle.Top + 1, ledRectangle.Right - 1, ledRectangle.Bottom - 1);
 					pen.Dispose();
-					ledRectangle.Inflate( - (int)(1), - (int)(1));
+					ledRectangle.Inflate(-1, -1);
 					if (m_value)
 					{
 						brush.Color = m_colorOn;

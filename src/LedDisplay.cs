@@ -160,8 +160,8 @@ namespace Dratalin.HMI{
 						brush.Color = m_BorderColor;
 						// Top and left edges use the border colour. Bottom and right use the
 						// shadow colour only for Fixed3D, which gives a sunken look.
-						g.FillRectangle(brush, rectangle.Left, rectangle.Top, rectangle.Width, (int)m_BorderSize);
-						g.FillRectangle(brush, rectangle.Left, rectangle.Top, (int)m_BorderSize, rectangle.Height);
+						g.FillRectangle(brush, rectangle.Left, rectangle.Top, rectangle.Width, m_BorderSize);
+						g.FillRectangle(brush, rectangle.Left, rectangle.Top, m_BorderSize, rectangle.Height);
 						
 						//Change the step on what should be the shadowcolour
 						if (m_BorderStyle == BorderStyle.Fixed3D)
@@ -169,10 +169,10 @@ namespace Dratalin.HMI{
 							brush.Color = m_BorderShadowColor;
 						}
 						
-						g.FillRectangle(brush, rectangle.Left, rectangle.Bottom - m_BorderSize, rectangle.Width, (int)m_BorderSize);
+						g.FillRectangle(brush, rectangle.Left, rectangle.Bottom - m_BorderSize, rectangle.Width, m_BorderSize);
 						// The right edge starts below the top strip so it leaves the top edge as
 						// drawn.
-						g.FillRectangle(brush, rectangle.Right - m_BorderSize, rectangle.Top + m_BorderSize, (int)m_BorderSize, rectangle.Height - m_BorderSize);
+						g.FillRectangle(brush, rectangle.Right - m_BorderSize, rectangle.Top + m_BorderSize, m_BorderSize, rectangle.Height - m_BorderSize);
 					}
 
 					if(m_caption.Visible)

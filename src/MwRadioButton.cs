@@ -227,7 +227,7 @@ namespace Dratalin.HMI
         protected override void OnKeyPress(System.Windows.Forms.KeyPressEventArgs e)
         {
             // Space and Enter act as a click, passing null event args.
-            if(e.KeyChar == 0x20 || e.KeyChar == 0x0D)
+            if(e.KeyChar == ' ' || e.KeyChar == '\r')
                 OnClick(null);
 
             base.OnKeyPress(e);
@@ -383,7 +383,6 @@ namespace Dratalin.HMI
 
         protected void Draw(Graphics g, Rectangle rc)
         {
-            Rectangle tmpRc = new Rectangle(rc.X, rc.Y, rc.Width, rc.Height);
             SolidBrush brush = null;
             Pen pen = null;
 
@@ -409,13 +408,13 @@ namespace Dratalin.HMI
                 else
                     image = m_UncheckedImage;
 
-                int x = tmpRc.Left;
+                int x = rc.Left;
 
                 if(image != null)
                 {
                     // The image is drawn at x = 0, centered vertically, e.g. height 20 with a 16
                     // px image gives y = 2; the text starts after its width.
-                    int y = (int)(tmpRc.Height - image.Height)/2;
+                    int y = (rc.Height - image.Height)/2;
                     g.DrawImage(image, 0, y);
                     x += image.Width ;
                 }	
@@ -432,7 +431,7 @@ namespace Dratalin.HMI
                     }
                     // The circle's diameter is the control height minus 2, e.g. 18 px for a 20 px
                     // control. The check dot is inset 4 px each side, giving 10 px.
-                    Rectangle innerRC = new Rectangle(tmpRc.X+1, tmpRc.Y+1, tmpRc.Height-2, tmpRc.Height-2);
+                    Rectangle innerRC = new Rectangle(rc.X+1, rc.Y+1, rc.Height-2, rc.Height-2);
                     g.FillEllipse(brush, innerRC);
                     pen = new Pen(this.ForeColor);
                     g.DrawEllipse(pen, innerRC);
@@ -443,7 +442,7 @@ namespace Dratalin.HMI
                         innerRC.Inflate(-4,-4);
                         g.FillEllipse(brush, innerRC);
                     }
-                    x += tmpRc.Height; 
+                    x += rc.Height; 
                 }
 
                 if(this.Enabled == true)
@@ -456,7 +455,7 @@ namespace Dratalin.HMI
                 }
 
                 SizeF textSize = GetLabelSize(g, this.Text, this.Font);
-                int y1 = (int)((tmpRc.Height - textSize.Height) / 2);
+                int y1 = (int)((rc.Height - textSize.Height) / 2);
 
                 // There is a 4 px gap before the text. The label rectangle reaches 3 px left and 2
                 // px up and is 4 px larger than the text; it is the area the focus outline
@@ -467,9 +466,8 @@ namespace Dratalin.HMI
 
                 g.DrawString(this.Text, this.Font, brush, x, y1);
             }
-            catch(Exception ex)
+            catch
             {
-                string message = ex.Message;
             }
             finally
             {

@@ -71,8 +71,6 @@ namespace Dratalin.HMI {
                 m_sizeInit = true;
             }
 
-            Rectangle ClientRect = ClientRectangle;
-
             if (m_paintBuffer == null)
             {
                 m_paintBuffer = new PaintBuffer(e, ClientRectangle);
@@ -96,7 +94,7 @@ namespace Dratalin.HMI {
             // does not throw from the paint handler.
             try
             {
-                this.Draw(g, ClientRect);
+                this.Draw(g, ClientRectangle);
             }
             catch
             {
@@ -113,7 +111,6 @@ namespace Dratalin.HMI {
         /// </summary>
         protected void Draw(Graphics g, Rectangle rc)
         {
-            Rectangle clientRc = new Rectangle(rc.X, rc.Y, rc.Width, rc.Height);
             SolidBrush bkbrush = null;
             try
             {
@@ -121,13 +118,13 @@ namespace Dratalin.HMI {
                 g.FillRectangle(bkbrush, ClientRectangle);
 
                 bkbrush.Color = m_BorderShadowColor;
-                g.FillRectangle(bkbrush, clientRc.Left, clientRc.Top, clientRc.Width, m_BorderSize);
-                g.FillRectangle(bkbrush, clientRc.Left, clientRc.Top, m_BorderSize, clientRc.Height);
+                g.FillRectangle(bkbrush, rc.Left, rc.Top, rc.Width, m_BorderSize);
+                g.FillRectangle(bkbrush, rc.Left, rc.Top, m_BorderSize, rc.Height);
                 bkbrush.Color = m_BorderColor;
-                g.FillRectangle(bkbrush, clientRc.Left, clientRc.Bottom - m_BorderSize, clientRc.Width, m_BorderSize);
+                g.FillRectangle(bkbrush, rc.Left, rc.Bottom - m_BorderSize, rc.Width, m_BorderSize);
                 // Starts at Top + m_BorderSize so the right edge does not paint over the top
                 // shadow strip.
-                g.FillRectangle(bkbrush, clientRc.Right - m_BorderSize, clientRc.Top + m_BorderSize, m_BorderSize, clientRc.Height - m_BorderSize);
+                g.FillRectangle(bkbrush, rc.Right - m_BorderSize, rc.Top + m_BorderSize, m_BorderSize, rc.Height - m_BorderSize);
 
                 // Children are invalidated on every paint of the group so the buttons redraw over
                 // the freshly painted background.

@@ -73,11 +73,11 @@ namespace Dratalin.HMI {
         {
             if (disposing)
             {
-                if ((components != null))
+                if (components != null)
                 {
                     components.Dispose();
                 }
-                if ((m_bitmap != null))
+                if (m_bitmap != null)
                 {
                     m_bitmap.Dispose();
                 }
@@ -99,14 +99,12 @@ namespace Dratalin.HMI {
 
         protected override void OnResize(EventArgs e)
         {
-            // The non-short-circuit | gives the same result as || here, because both operands are
-            // plain comparisons.
-            if (this.Height != 200 | this.Width != 200)
+            if (this.Height != 200 || this.Width != 200)
             {
                 m_sizeInit = true;
             }
 
-            if ((m_bitmap != null))
+            if (m_bitmap != null)
             {
                 m_bitmap.Dispose();
             }
@@ -136,13 +134,13 @@ namespace Dratalin.HMI {
 
             Rectangle ClientRect = this.ClientRectangle;
 
-            if ((m_paintBuffer == null))
+            if (m_paintBuffer == null)
             {
                 m_paintBuffer = new PaintBuffer(e, this.ClientRectangle);
                 m_bitmap = m_paintBuffer.Bitmap;
             }
 
-            if ((m_bitmap == null))
+            if (m_bitmap == null)
             {
                 m_paintBuffer.Init(e.Graphics, this.ClientRectangle);
                 m_bitmap = m_paintBuffer.Bitmap;
@@ -192,7 +190,7 @@ namespace Dratalin.HMI {
                 // area, so it reflects the layout from the previous paint.
                 m_ChartRectangle = rcClient;
 
-                if ((m_caption.Visible))
+                if (m_caption.Visible)
                 {
                     m_caption.Rectangle = CalculateCaptionRectangle(g, rcClient);
                     m_caption.Draw(g, m_caption.Rectangle);
@@ -200,7 +198,7 @@ namespace Dratalin.HMI {
                     // when the caption sits at the top.
                     m_ChartRectangle.Height -= m_caption.Rectangle.Height;
 
-                    if ((m_caption.Placement == CaptionPlacement.Top))
+                    if (m_caption.Placement == CaptionPlacement.Top)
                     {
                         m_ChartRectangle.Offset(0, m_caption.Rectangle.Height);
                     }
@@ -425,7 +423,7 @@ namespace Dratalin.HMI {
             rc.X = clientRectangle.X;
             rc.Y = clientRectangle.Y;
             rc.Width = clientRectangle.Width;
-            if ((m_caption.Placement == CaptionPlacement.Top))
+            if (m_caption.Placement == CaptionPlacement.Top)
             {
                 rc.Offset(0, 1);
             }

@@ -186,17 +186,17 @@ namespace Dratalin.HMI
                 if(m_borderStyle != System.Windows.Forms.BorderStyle.None)
                 {
                     brush.Color = m_borderColor;
-                    g.FillRectangle(brush, tmpRc.Left, tmpRc.Top, tmpRc.Width, (int)m_borderSize);
-                    g.FillRectangle(brush, tmpRc.Left, tmpRc.Top, (int)m_borderSize, tmpRc.Height);
+                    g.FillRectangle(brush, tmpRc.Left, tmpRc.Top, tmpRc.Width, m_borderSize);
+                    g.FillRectangle(brush, tmpRc.Left, tmpRc.Top, m_borderSize, tmpRc.Height);
 
                     if(m_borderStyle == System.Windows.Forms.BorderStyle.Fixed3D)
                     {
                         brush.Color = m_borderShadowColor;
                     }
-                    g.FillRectangle(brush, tmpRc.Left, tmpRc.Bottom-m_borderSize, tmpRc.Width, (int)m_borderSize);
+                    g.FillRectangle(brush, tmpRc.Left, tmpRc.Bottom-m_borderSize, tmpRc.Width, m_borderSize);
                     // The right edge starts below the top edge, so the top-right corner keeps the
                     // border color.
-                    g.FillRectangle(brush, tmpRc.Right-m_borderSize, tmpRc.Top+m_borderSize, (int)m_borderSize, tmpRc.Height-m_borderSize);
+                    g.FillRectangle(brush, tmpRc.Right-m_borderSize, tmpRc.Top+m_borderSize, m_borderSize, tmpRc.Height-m_borderSize);
 
                     tmpRc.Inflate(-m_borderSize, -m_borderSize);
                 }
@@ -221,9 +221,7 @@ namespace Dratalin.HMI
                     }
                 }
 
-                string newValue = null;
-
-                newValue = GetDisplayValue(m_value);
+                string newValue = GetDisplayValue(m_value);
 
                 if(m_displayValue.Visible == true)
                 {

@@ -216,7 +216,6 @@ namespace Dratalin.HMI
 		/// </summary>
 		internal virtual void Draw(Graphics g, Rectangle rectangle, bool vertical, double value, Color borderColor, Color borderShadowColor, Pointer pointer)
 		{
-			SolidBrush b = new SolidBrush(m_backColor);
 			GradientHelper.FillGradientRectangle(
 				g,
 				rectangle,
@@ -239,7 +238,6 @@ namespace Dratalin.HMI
 			// border just drawn.
 			rectangle.Inflate(-1, -1);
 
-			b.Dispose();
 			p.Dispose();
 			
 			Region r = g.Clip;

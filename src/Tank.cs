@@ -354,7 +354,7 @@ namespace Dratalin.HMI
                 // Worked example: with min 0, max 100 and value 25, factor is 0.25. With scale
                 // Bottom 200 and Top 100, Y is 200 - 0.25*100 = 175. Values outside the range give
                 // factors below 0 or above 1, so the fill can go past the scale.
-                factor = (double) ((barValue - min) / (max - min));
+                factor = (barValue - min) / (max - min);
             }
             else
             {
@@ -362,8 +362,8 @@ namespace Dratalin.HMI
                 factor = 0;
             }
 
-            double barBottom = (double) m_scaleRectangle.Bottom ;
-            double barTop    = (double) m_scaleRectangle.Top    ;
+            double barBottom = m_scaleRectangle.Bottom;
+            double barTop    = m_scaleRectangle.Top;
             double barTopP   = barBottom - factor * (barBottom - barTop);
 
             // calculate bar position 
